@@ -129,7 +129,11 @@ namespace ZenviNo
 
         }
 
-        internal void Getimage()
+        /// <summary>
+        /// Fetches the linked image and regions; false when a linked output can't be had, and then
+        /// neither the previous image nor the previous regions are kept.
+        /// </summary>
+        internal bool Getimage()
         {
 
             try
@@ -170,12 +174,15 @@ namespace ZenviNo
                         }
                     }
                 }
-
+                return true;
 
             }
             catch
             {
+                inputImage = null;
+                listregion = new List<HRegion>();
                 UI_Out.M_instance.Output("获取对象失败", Color.Red);
+                return false;
             }
 
         }
@@ -221,7 +228,7 @@ namespace ZenviNo
                     AddOutPutParam("模块运行状态", DataType.布尔.ToString(), true);
                     return true;
                 }
-                Getimage();
+                isOK = Getimage();
                 DelectOutput();
                 if (ResultsList == null) ResultsList = new List<CommonResult>();
                 // The same list instance is cleared and reused, so the entry stored in ResultsDic
@@ -243,8 +250,8 @@ namespace ZenviNo
                 string txt = string.Empty;
                 if (bNumCheck)
                 {
-                    // Only a count mismatch makes the run NG; recognition itself never changes
-                    // isOK.
+                    // Besides a failed fetch, only a count mismatch makes the run NG; recognition
+                    // itself never changes isOK.
                     if (listregion.Count != Num)
                     {
                         isOK = false;
@@ -266,7 +273,7 @@ namespace ZenviNo
                 if (bOCRCheck)
                 {
                     // With no regions, recognition is skipped and txt stays empty, so the result
-                    // still passes unless the count check failed.
+                    // still passes unless the fetch or the count check failed.
                     if (listregion.Count > 0)
                     {
 

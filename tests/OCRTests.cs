@@ -74,12 +74,12 @@ public class OCRTests
     [Fact]
     public void FailuresAreReported()
     {
-        // A missing regions link is reported; with no regions, reading is skipped and the run passes.
+        // A missing regions link is reported and fails the run; with no regions, reading is skipped.
         ocr.Linkstring0 = "区域.无";
         ocr.bOCRCheck = true;
-        Assert.True(ocr.ExeModule());
+        Assert.False(ocr.ExeModule());
         Assert.Equal("获取对象失败", UI_Out.M_instance.listBox1.Items[UI_Out.M_instance.listBox1.Items.Count - 1]);
-        Assert.Equal("OK,", job.ResultsDic["字符识别"][0].str);
+        Assert.Equal("NG,", job.ResultsDic["字符识别"][0].str);
         // As when the job had no image output: reading regions without an image fails the run.
         ocr.Linkstring0 = "区域.字符";
         ocr.Linkstring1 = null;
