@@ -344,7 +344,7 @@ namespace ZenviNo
         /// file under Config\ocr named on that line.
         /// </summary>
         [OnDeserialized]
-        private void OnSerializing(StreamingContext context)
+        private void OnDeserialized(StreamingContext context)
         {
             if (result == null)
             {
