@@ -31,7 +31,7 @@ namespace ZenviNo
         [NonSerialized]
         internal HImage inputImage = null;
         [NonSerialized]
-        private Cthread unitCell = null;
+        private Cthread job = null;
         [NonSerialized]
         private HRegion SehRegion = null;
 
@@ -139,9 +139,9 @@ namespace ZenviNo
             try
             {
 
-                if (unitCell == null)
+                if (job == null)
                 {
-                    unitCell = base.GetJoeName();
+                    job = base.GetJoeName();
                 }
 
                 // A null link leaves the previous image or regions in place; a linked output of
@@ -149,14 +149,14 @@ namespace ZenviNo
                 if (Linkstring1 != null)
                 {
                     DataType d = UI_OCR.Instance.linkControls1.DataType;
-                    sender1 = unitCell.GeOutPutParamByName(Linkstring1, d);
+                    sender1 = job.GeOutPutParamByName(Linkstring1, d);
                     inputImage = (HImage)sender1;
                 }
                 {
                     if (Linkstring0 != null)
                     {
                         DataType d = UI_OCR.Instance.linkControls2.DataType;
-                        sender1 = unitCell.GeOutPutParamByName(Linkstring0, d);
+                        sender1 = job.GeOutPutParamByName(Linkstring0, d);
 
                         listregion = (List<HRegion>)sender1;
                     }
@@ -168,7 +168,7 @@ namespace ZenviNo
                     {
                         // The image is only drawn when the job selected in the tree is this
                         // module's own job, so another job's window is not overwritten.
-                        if (unitCell.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
+                        if (job.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                         {
                             UI_OCR.Instance.hWindow_Final1.HobjectToHimage(inputImage);
                         }
@@ -234,16 +234,16 @@ namespace ZenviNo
                 // The same list instance is cleared and reused, so the entry stored in ResultsDic
                 // under this module name always refers to the latest run.
                 if (ResultsList.Count > 0) ResultsList.Clear();
-                if (unitCell.ResultsDic == null) unitCell.ResultsDic = new Dictionary<string, List<CommonResult>>();
+                if (job.ResultsDic == null) job.ResultsDic = new Dictionary<string, List<CommonResult>>();
                 // Results are keyed by module name, so two modules with the same name share one
                 // entry.
-                if (!unitCell.ResultsDic.ContainsKey(ModuleParam.ModuleName))
+                if (!job.ResultsDic.ContainsKey(ModuleParam.ModuleName))
                 {
-                    unitCell.ResultsDic.Add(ModuleParam.ModuleName, ResultsList);
+                    job.ResultsDic.Add(ModuleParam.ModuleName, ResultsList);
                 }
                 else
                 {
-                    unitCell.ResultsDic[ModuleParam.ModuleName].Clear();
+                    job.ResultsDic[ModuleParam.ModuleName].Clear();
                 }
                 commonResult = new CommonResult();
 
@@ -278,21 +278,21 @@ namespace ZenviNo
                     {
 
                         HTuple confidence = new HTuple();
-                        HRegion tem = new HRegion();
+                        HRegion characters = new HRegion();
 
                         // All character regions are joined into one object so a single
                         // DoOcrMultiClassMlp call classifies every character at once.
                         for (int i = 0; i < listregion.Count; i++)
                         {
                             if (i == 0)
-                                tem = listregion[0];
+                                characters = listregion[0];
                             else
-                                tem = tem.ConcatObj(listregion[i]);
+                                characters = characters.ConcatObj(listregion[i]);
                         }
                         // Regions are put in reading order by position, not by their order in
                         // listregion, so the recognised text follows the layout in the image.
-                        tem = tem.SortRegion("character", "true", "row");
-                        HTuple result = ocrHandle.DoOcrMultiClassMlp(tem, inputImage, out confidence);
+                        characters = characters.SortRegion("character", "true", "row");
+                        HTuple result = ocrHandle.DoOcrMultiClassMlp(characters, inputImage, out confidence);
                         for (int j = 0; j < result.TupleLength(); j++)
                         {
                             txt = txt + result.TupleSelect(j);
@@ -304,9 +304,9 @@ namespace ZenviNo
                         if (UI_OCR.Instance.Visible)
                         {
                             UI_OCR.Instance.lbResult.Text +=  " 字符:" + txt;
-                            if (unitCell.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
+                            if (job.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                             {
-                                UI_OCR.Instance.hWindow_Final1.DispObj(tem);
+                                UI_OCR.Instance.hWindow_Final1.DispObj(characters);
                             }
                         }
                     }
@@ -321,16 +321,16 @@ namespace ZenviNo
                 ResultsList.Add(commonResult);
                 // The entry is reassigned here because a dictionary entry created by another run
                 // can be a different list from ResultsList.
-                unitCell.ResultsDic[ModuleParam.ModuleName] = ResultsList;
+                job.ResultsDic[ModuleParam.ModuleName] = ResultsList;
                 base.AddOutPutParam("模块运行状态", DataType.布尔.ToString(), isOK);
                 return isOK;
 
             }
-            catch (Exception eex)
+            catch (Exception ex)
             {
 
                 base.AddOutPutParam("模块运行状态", DataType.布尔.ToString(), false);
-                Log.SaveError(eex);
+                Log.SaveError(ex);
                 return false;
 
             }
