@@ -74,8 +74,6 @@ namespace ZenviNo
         [NonSerialized]
         internal List<HRegion> listregion = new List<HRegion>();
         [NonSerialized]
-        private object sender1 = new object();
-        [NonSerialized]
         HRegion resultRegion = new HRegion();
         internal List<XYU> L_result0 = new List<XYU>();
         internal XYU L_result1 = new XYU();
@@ -148,19 +146,11 @@ namespace ZenviNo
                 // the wrong type throws and is reported through the catch below.
                 if (Linkstring1 != null)
                 {
-                    DataType d = UI_OCR.Instance.linkControls1.DataType;
-                    sender1 = job.GeOutPutParamByName(Linkstring1, d);
-                    inputImage = (HImage)sender1;
+                    inputImage = (HImage)job.GeOutPutParamByName(Linkstring1, UI_OCR.Instance.linkControls1.DataType);
                 }
+                if (Linkstring0 != null)
                 {
-                    if (Linkstring0 != null)
-                    {
-                        DataType d = UI_OCR.Instance.linkControls2.DataType;
-                        sender1 = job.GeOutPutParamByName(Linkstring0, d);
-
-                        listregion = (List<HRegion>)sender1;
-                    }
-
+                    listregion = (List<HRegion>)job.GeOutPutParamByName(Linkstring0, UI_OCR.Instance.linkControls2.DataType);
                 }
                 if (inputImage != null)
                 {
