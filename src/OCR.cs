@@ -209,7 +209,7 @@ namespace ZenviNo
             {
 
                 bool isOK = true;
-                UI_OCR.Instance.lbResult.Text = ("");
+                UI_OCR.Instance.lbResult.Text = "";
 
                 // With both checks off, the module reports true without reading the image or
                 // writing any results.
@@ -247,12 +247,12 @@ namespace ZenviNo
                         isOK = false;
                         // Red marks a count that differs from Num, green a match; the rest of the
                         // string stays the same in both branches.
-                        string str = "100;0;red;" + 20.ToString() + ";" + string.Empty + "字符数量：" + listregion.Count.ToString();
+                        string str = "100;0;red;20;字符数量：" + listregion.Count.ToString();
                         base.AddOutPutParam("字符数量", DataType.字符串.ToString(), str);
                     }
                     else
                     {
-                        string str = "100;0;green;" + 20.ToString() + ";" + string.Empty + "字符数量：" + listregion.Count.ToString();
+                        string str = "100;0;green;20;字符数量：" + listregion.Count.ToString();
                         base.AddOutPutParam("字符数量", DataType.字符串.ToString(), str);
                     }
                     if (UI_OCR.Instance.Visible)
@@ -267,7 +267,7 @@ namespace ZenviNo
                     if (listregion.Count > 0)
                     {
 
-                        HTuple confidence = new HTuple();
+                        HTuple confidence;
                         HRegion characters = new HRegion();
 
                         // All character regions are joined into one object so a single
@@ -287,7 +287,7 @@ namespace ZenviNo
                         {
                             txt = txt + result.TupleSelect(j);
                         }
-                        string str2 = "120;0;green;" + 20.ToString() + ";" + string.Empty + "字符：" + txt;
+                        string str2 = "120;0;green;20;字符：" + txt;
                         base.AddOutPutParam("字符内容", DataType.字符串.ToString(), str2);
                         base.AddOutPutParam("字符", DataType.文本.ToString(), txt);
 
