@@ -1,4 +1,3 @@
-using Kit;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -6,9 +5,7 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 
-using ViewWindow;
 using HalconDotNet;
-using ZenviNo;
 using NotchParm;
 using NotchParm.VisionRun;
 using ViewWindow.Model;
